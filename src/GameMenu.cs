@@ -413,9 +413,8 @@ public class GameMenu : UIPresenter {
                     animateF = false;
                     featherText.text = (initialPoints - (GetFeathersToNextLevel() - initialFeathers)).ToString();
                     gp.feathers = initialPoints - (GetFeathersToNextLevel() - initialFeathers);
-                    // The name-based stop has no effect on coroutines started by reference. This
-                    // pass keeps running after LevelUP until its loop ends, and EvolutionFinish
-                    // later starts a new pass.
+                    // Every pass is started by name, so this stops it at its next yield;
+                    // EvolutionFinish later starts a new pass.
                     StopCoroutine("AnimateFeathers");
                     LevelUP();
                 }
@@ -704,7 +703,7 @@ public class GameMenu : UIPresenter {
             evoPanel.AddDelay(0.5f);
             // Resumes the feather tally with the leftover gp.feathers; it may trigger a further
             // level up.
-            StartCoroutine(AnimateFeathers());
+            StartCoroutine("AnimateFeathers");
         });
     }
 

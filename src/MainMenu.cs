@@ -25,6 +25,7 @@ public class MainMenu : UIPresenter {
             shopColors.Add(shopGraphicsSLayout[i].color);
             shopGraphicsSLayout[i].color = Color.clear;
         }
+        shopGoButtonAnimate();
     }
 
     public void toggleShop()
@@ -64,14 +65,13 @@ public class MainMenu : UIPresenter {
             shopPanel.color = screenColor;
         }, ()=> 
         {
-            // The lambda captures the loop variable i, which has been advanced past the end when
-            // the lambda runs; shopColors[i] then reads an index outside the list.
             for (int i = 0; i < shopGraphicsSLayout.Length; i++)
             {
                 SLayout l = shopGraphicsSLayout[i];
+                int index = i;
                 l.Animate(0.2f, () =>
                 {
-                    l.color = shopColors[i];
+                    l.color = shopColors[index];
                 }, null);
             }
         });

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// Class to break apart the player and make instances and falling grave

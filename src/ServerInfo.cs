@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
-using UnityEngine.Networking;
 
 public class ServerInfo : MonoBehaviour
 {

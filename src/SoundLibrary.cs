@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Audio;
 
 /// <summary>
 /// AudioManager.instance.library reads these clip fields by name, so renaming a field breaks those
