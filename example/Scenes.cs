@@ -158,7 +158,7 @@ public static class Scenes
         var playerAnim = player.AddComponent<Animator>();
         playerAnim.AddEvent("start", 0.5f, "CreateStartCurve");
         var controller = player.AddComponent<PlayerController>();
-        controller.vertForce = 40f;
+        controller.vertForce = 30f;
         controller.maxVelY = 6f;
         controller.minVelY = -8f;
         controller.normalSprite = Art("birdNormal");
