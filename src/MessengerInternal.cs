@@ -21,20 +21,13 @@ static internal class MessengerInternal
     {
         Delegate current;
         eventTable.TryGetValue(eventType, out current);
-        // Delegate.Combine cannot join two delegate types, so one name keeps one signature.
-        if (current != null && current.GetType() != listener.GetType())
-        {
-            throw new InvalidOperationException("Messenger: listener of type " + listener.GetType().Name
-                + " added to event \"" + eventType + "\", whose listeners are " + current.GetType().Name);
-        }
         eventTable[eventType] = Delegate.Combine(current, listener);
     }
 
     public static void RemoveListener(string eventType, Delegate listener)
     {
         Delegate current;
-        // A listener of another type was never added here (AddListener refuses it).
-        if (!eventTable.TryGetValue(eventType, out current) || current.GetType() != listener.GetType())
+        if (!eventTable.TryGetValue(eventType, out current))
         {
             return;
         }
@@ -56,11 +49,6 @@ static internal class MessengerInternal
         if (!eventTable.TryGetValue(eventType, out current))
         {
             return new T[0];
-        }
-        if (!(current is T))
-        {
-            throw new InvalidOperationException("Messenger: event \"" + eventType + "\" broadcast as "
-                + typeof(T).Name + ", but its listeners are " + current.GetType().Name);
         }
         Delegate[] list = current.GetInvocationList();
         T[] result = new T[list.Length];

@@ -1,6 +1,7 @@
 // Stands in for SLayout, a UI layout and animation helper for Unity (global namespace).
-// A small replacement written for this project from its callers: color and scale that animate when
-// set inside Animate's action, on unscaled time, driven by the SLayout's own Update.
+// A small replacement written for this project from its callers: Animate's action runs when the
+// animation begins (after its delay), and the color and scale it sets then animate to their new values,
+// on unscaled time, driven by the SLayout's own Update.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,7 +20,8 @@ public class SLayout : MonoBehaviour
     class Anim
     {
         public float duration, delay, end, time;
-        public Action complete;
+        public bool begun;
+        public Action anim, complete;
         public List<Track> tracks = new List<Track>();
     }
 
@@ -48,19 +50,21 @@ public class SLayout : MonoBehaviour
 
     public void Animate(float duration, float delay, Action anim, Action complete)
     {
-        var a = new Anim { duration = duration, delay = delay, complete = complete };
-        var outer = recording;
-        float outerDelay = recordDelay;
+        (anims ??= new List<Anim>()).Add(new Anim { duration = duration, delay = delay, anim = anim, complete = complete });
+    }
+
+    // Runs the action, recording the changes it sets.
+    void Begin(Anim a)
+    {
+        a.begun = true;
         recording = a;
         recordDelay = 0;
-        try { anim?.Invoke(); }
+        try { a.anim?.Invoke(); }
         finally
         {
-            a.end = delay + recordDelay + duration;
-            recording = outer;
-            recordDelay = outerDelay;
+            a.end = a.delay + recordDelay + a.duration;
+            recording = null;
         }
-        (anims ??= new List<Anim>()).Add(a);
     }
 
     // Stops every animation where it is; no completion runs.
@@ -95,6 +99,11 @@ public class SLayout : MonoBehaviour
         {
             if (!anims.Contains(a)) continue; // cancelled by a completion that ran before it
             a.time += dt;
+            if (!a.begun)
+            {
+                if (a.time < a.delay) continue;
+                Begin(a);
+            }
             foreach (var t in a.tracks.ToArray())
             {
                 float t0 = a.delay + t.start;
