@@ -251,9 +251,10 @@ public static class Scenes
         var points = Ui("PointsCanvas", ui, 960, 540, 1920, 1080);
         menu.pointPanel = points;
         menu.featherText = Label("FeatherText", points, "0", 150, 1000);
-        menu.featherS = Layout(menu.featherText.gameObject, Color.white);
+        // The HUD starts transparent: the intro fades it in.
+        menu.featherS = Layout(menu.featherText.gameObject, new Color(1, 1, 1, 0));
         menu.berriesText = Label("BerriesText", points, "0", 350, 1000);
-        menu.berryS = Layout(menu.berriesText.gameObject, Color.white);
+        menu.berryS = Layout(menu.berriesText.gameObject, new Color(1, 1, 1, 0));
 
         var icons = Ui("IconsCanvas", ui, 960, 540, 1920, 1080);
         menu.iconsCanvas = icons;
@@ -375,7 +376,7 @@ public static class Scenes
 
     static GameObject Icon(string name, GameObject parent, float x, out Text amount)
     {
-        var icon = Layout(Ui(name, parent, x, 1000, 100, 100), Color.white).gameObject;
+        var icon = Layout(Ui(name, parent, x, 1000, 100, 100), new Color(1, 1, 1, 0)).gameObject;
         amount = Label(name + "Amount", icon, "0", x + 40, 960);
         return icon;
     }
