@@ -65,28 +65,18 @@ namespace BansheeGz.BGSpline.Curve
             set => positionLocal = curve != null ? curve.Flatten(value) : value;
         }
 
-        // Control handles, relative to the point. A symmetrical point keeps the two opposite.
-        public Vector3 ControlFirstLocal
-        {
-            get => controlFirstLocal;
-            set { controlFirstLocal = value; if (ControlType == ControlTypeEnum.BezierSymmetrical) controlSecondLocal = -value; }
-        }
-
-        public Vector3 ControlSecondLocal
-        {
-            get => controlSecondLocal;
-            set { controlSecondLocal = value; if (ControlType == ControlTypeEnum.BezierSymmetrical) controlFirstLocal = -value; }
-        }
+        // Control handles, relative to the point.
+        public Vector3 ControlFirstLocal => controlFirstLocal;
+        public Vector3 ControlSecondLocal => controlSecondLocal;
     }
 
     // The curve's math, computed from its points whenever asked, so later point moves are seen.
     public class BGCurveBaseMath
     {
-        public enum Fields { Position, PositionAndTangent }
+        public enum Fields { PositionAndTangent }
 
         public class SectionInfo
         {
-            public float DistanceFromStartToOrigin { get; internal set; }
             public float DistanceFromEndToOrigin { get; internal set; }
         }
 
@@ -101,7 +91,7 @@ namespace BansheeGz.BGSpline.Curve
             get
             {
                 var d = PointDistances();
-                return new SectionInfo { DistanceFromStartToOrigin = d[i], DistanceFromEndToOrigin = d[i + 1] };
+                return new SectionInfo { DistanceFromEndToOrigin = d[i + 1] };
             }
         }
 

@@ -36,9 +36,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double now, unscaledNow;
-        public static float time => (float)now;
-        public static float unscaledTime => (float)unscaledNow;
+        internal static double now;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -47,7 +45,7 @@ namespace UnityEngine
 
         internal static void ResetState()
         {
-            now = unscaledNow = 0;
+            now = 0;
             deltaTime = unscaledDeltaTime = 0;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;

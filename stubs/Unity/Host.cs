@@ -49,7 +49,6 @@ namespace UnityEngine
                 Time.unscaledDeltaTime = dt;
                 Time.deltaTime = dt * Time.timeScale;
                 Time.now += Time.deltaTime;
-                Time.unscaledNow += dt;
 
                 for (bool any = true; any;)
                 {

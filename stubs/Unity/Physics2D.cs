@@ -109,16 +109,13 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 point;
-        public Collider2D collider, otherCollider;
     }
 
     public class Collision2D
     {
-        public Collider2D collider, otherCollider;
+        public Collider2D collider;
         public ContactPoint2D[] contacts;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics2D
@@ -228,8 +225,7 @@ namespace UnityEngine
             return new Collision2D
             {
                 collider = other,
-                otherCollider = self,
-                contacts = new[] { new ContactPoint2D { point = p, collider = other, otherCollider = self } }
+                contacts = new[] { new ContactPoint2D { point = p } }
             };
         }
 

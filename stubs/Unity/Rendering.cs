@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public static Camera main
@@ -23,8 +22,6 @@ namespace UnityEngine
         }
 
         public float aspect => (float)Host.ScreenWidth / Host.ScreenHeight;
-        public int pixelWidth => Host.ScreenWidth;
-        public int pixelHeight => Host.ScreenHeight;
 
         // An orthographic camera looking along +z from its position: viewport (0,0) is the bottom left.
         public Vector3 ViewportToWorldPoint(Vector3 p)
@@ -52,14 +49,11 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, DXT1 = 10, DXT5 = 12 }
+    public enum TextureFormat { RGBA32 = 4, DXT1 = 10 }
 
     public class Texture : Object
     {
@@ -69,14 +63,11 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public TextureFormat format { get; private set; }
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
         }
 
         public bool Resize(int width, int height)
@@ -123,8 +114,6 @@ namespace UnityEngine
                     (pending ??= new List<AnimEvent>()).Add(new AnimEvent { trigger = name, delay = e.delay, method = e.method });
         }
 
-        public void ResetTrigger(string name) => pending?.RemoveAll(e => e.trigger == name);
-
         public void SetFloat(string name, float value) => (floats ??= new Dictionary<string, float>())[name] = value;
         public float GetFloat(string name) => floats != null && floats.TryGetValue(name, out float v) ? v : 0f;
 
@@ -155,8 +144,6 @@ namespace UnityEngine
         [NonSerialized] float elapsed;
         [NonSerialized] bool stopped;
 
-        public bool isPlaying => !stopped;
-        public bool isStopped => stopped;
         public TextureSheetAnimationModule textureSheetAnimation => new TextureSheetAnimationModule(this);
 
         public struct TextureSheetAnimationModule
@@ -166,7 +153,6 @@ namespace UnityEngine
 
             public int spriteCount => system.sheetSprites.Count;
             public void AddSprite(Sprite sprite) => system.sheetSprites.Add(sprite);
-            public Sprite GetSprite(int index) => system.sheetSprites[index];
         }
 
         internal override void OnFrame()

@@ -14,7 +14,7 @@ namespace UnityEngine
         [NonSerialized] internal Transform parentT;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent { get => parentT; set => SetParent(value); }
+        public Transform parent => parentT;
         internal Transform Root => parentT is null ? this : parentT.Root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

@@ -4,7 +4,6 @@
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -16,7 +15,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             var uri = new Uri(url);
             if (uri.IsFile)
                 download = Task.FromResult(File.Exists(uri.LocalPath) ? File.ReadAllBytes(uri.LocalPath) : new byte[0]);
@@ -26,10 +24,8 @@ namespace UnityEngine
                 download = Task.FromResult(new byte[0]);
         }
 
-        public string url { get; }
         public bool isDone => download.IsCompleted;
         public byte[] bytes => download.IsCompletedSuccessfully ? download.Result : new byte[0];
-        public string text => Encoding.UTF8.GetString(bytes);
 
         public void LoadImageIntoTexture(Texture2D tex)
         {
