@@ -23,6 +23,7 @@ public class Nest : MonoBehaviour {
             other.gameObject.GetComponent<PlayerController>().restrictMinVelocity = false;
             other.gameObject.GetComponent<PlayerController>().ChangeVertVelocity(7f, 0.4f);
             other.gameObject.GetComponent<PlayerController>().DelayEnableCollider(0.4f);
+            other.gameObject.GetComponent<PlayerController>().DelayEnableControls(0.4f);
         }
     }
 

@@ -129,20 +129,28 @@ public class DeathTests
     [Fact] // Job 9: the ground spends a stocked nest and the bird bounces; with none left, death
     public void GroundSpendsANestThenKills()
     {
-        Stock(1, 1, 0);
-        World.PassIntro();
-        var p = World.Find<PlayerController>();
+        // A bump takes the controls and sends the bird down; the nest gives them back after the bounce.
+        Stock(1, 0, 0);
+        var p = Fly(0.5f);
         var rb = p.GetComponent<Rigidbody2D>();
-        var berries = p.GetComponent<FireBerries>();
-        var shield = World.Find<ShieldEnd>();
+        Hit(1);
         RunUntil(() => World.Find<Nest>() != null);
         Assert.Equal(0, PlayerGameSettings.Instance.NestAmount);
         World.NewStart();
         Assert.Equal(0, PlayerGameSettings.Instance.NestAmount);
         World.Run(0.2f);
         Assert.True(rb.velocity.y > 3f && p.gameObject.activeSelf);
+        Assert.False(p.enableControls);
+        World.Run(0.3f);
+        Assert.True(p.enableControls && p.anim.enabled, "controls back after the bounce");
 
-        // Falling again, a fire berry picked up just before the contact.
+        // No nest left: a shielded bird falls, a fire berry picked up just before the contact.
+        Stock(0, 1, 0);
+        World.PassIntro();
+        p = World.Find<PlayerController>();
+        rb = p.GetComponent<Rigidbody2D>();
+        var berries = p.GetComponent<FireBerries>();
+        var shield = World.Find<ShieldEnd>();
         RunUntil(() => rb.velocity.y < 0 && p.transform.position.y < -6);
         Object.Instantiate(World.Find<Spawner>().bonuses[2], p.transform.position, Quaternion.identity);
         RunUntil(() => berries.fireBerries.Count > 0);
