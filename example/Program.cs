@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -41,7 +40,7 @@ public static class Program
                     Host.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                     break;
                 case "click":
-                    Click(words[1], words.Length > 2 ? words[2] : null);
+                    Click(words[1]);
                     break;
                 case "show":
                     Show();
@@ -54,23 +53,17 @@ public static class Program
         Host.SendToAll("OnApplicationQuit");
     }
 
-    /// <summary>Calls a UI button's method on the scene's object that has it, as its OnClick would.</summary>
-    public static void Click(string method, string argument)
+    /// <summary>Taps the scene's UI button of that name: its onClick runs only while it is on screen and interactable.</summary>
+    static void Click(string name)
     {
-        object[] args = argument == null ? new object[0]
-            : new[] { int.TryParse(argument, out int number) ? number : (object)Scenes.Assets[argument] };
-        foreach (var behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-        {
-            var target = behaviour.GetType().GetMethods().FirstOrDefault(m => m.Name == method
-                && m.GetParameters().Length == args.Length
-                && (args.Length == 0 || m.GetParameters()[0].ParameterType.IsInstanceOfType(args[0])));
-            if (target != null)
-            {
-                target.Invoke(behaviour, args);
-                return;
-            }
-        }
-        Console.WriteLine("no object has " + method);
+        if (!Scenes.Buttons.TryGetValue(name, out var button))
+            Console.WriteLine("no button " + name);
+        else if (button == null || !button.gameObject.activeInHierarchy)
+            Console.WriteLine(name + " is not on screen");
+        else if (!button.interactable)
+            Console.WriteLine(name + " is not interactable");
+        else
+            button.onClick.Invoke();
     }
 
     static void Show()

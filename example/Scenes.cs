@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using BansheeGz.BGSpline.Components;
 using BansheeGz.BGSpline.Curve;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -13,8 +14,8 @@ public static class Scenes
     public const int Player = 8, DeathObstacle = 9, BumpObstacle = 10, FireObstacle = 11, DamagedPlayer = 12,
         ShieldedPlayer = 13, SpeedPotion = 14, Shield = 15, Bonus = 16, Ground = 17, Magnet = 18;
 
-    /// <summary>The scenes' assets by name, for the host's click command.</summary>
-    public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
+    /// <summary>The scenes' UI buttons by name, for the host's click command.</summary>
+    public static readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
 
     public static LevelSettings Easy, Hard;
 
@@ -62,7 +63,6 @@ public static class Scenes
         level.feathersToLevelThree = 20;
         level.feathersToLevelFour = 30;
         level.feathersToLevelFive = 40;
-        Assets[name] = level;
         return level;
     }
 
@@ -108,6 +108,14 @@ public static class Scenes
         menu.shopCanvas.SetActive(false);
         menu.shopGoButton = Layout(Ui("ShopGoButton", menu.mainCanvas, 1700, 150, 200, 120), Color.white);
         menu.fader = Fader(canvas);
+        AddButton(menu.shopGoButton.gameObject, menu, menu.OpenShop);
+        AddButton(Ui("Play", menu.mainCanvas, 960, 600, 300, 120), menu, () => menu.FadeToLevel(1));
+        AddButton(Ui("Rate", menu.mainCanvas, 200, 150, 200, 100), menu, menu.Rate);
+        AddButton(Ui("Store", menu.mainCanvas, 450, 150, 200, 100), menu, menu.Store);
+        AddButton(Ui("Information", menu.mainCanvas, 700, 150, 200, 100), menu, menu.Information);
+        AddButton(Ui("Easy", menu.shopPanel.gameObject, 760, 300, 200, 100), menu, () => menu.changeLevelSettings(Easy));
+        AddButton(Ui("Hard", menu.shopPanel.gameObject, 1160, 300, 200, 100), menu, () => menu.changeLevelSettings(Hard));
+        AddButton(Ui("Back", menu.shopPanel.gameObject, 960, 850, 200, 100), menu, () => { menu.toggleShop(); menu.toggleMain(); });
 
         var character = new GameObject("MenuCharacter");
         character.AddComponent<MainMenuCharacter>().character = character.AddComponent<Animator>();
@@ -117,7 +125,11 @@ public static class Scenes
         native.App1 = AdSlot("App1", ads, 660);
         native.App2 = AdSlot("App2", ads, 960);
         native.App3 = AdSlot("App3", ads, 1260);
-        ads.AddComponent<ServerInfo>();
+        var server = ads.AddComponent<ServerInfo>();
+        AddButton(native.App1, menu, () => server.Click(1));
+        AddButton(native.App2, menu, () => server.Click(2));
+        AddButton(native.App3, menu, () => server.Click(3));
+        AddButton(Ui("PromotedGame", ads, 1560, 300, 200, 250), menu, () => server.Click(4));
         canvas.AddComponent<AdsScriptAppodeal>().AppId = "example-app-key";
 
         var grid = Ui("ShopGrid", Ui("ShopGridPanel", menu.shopPanel.gameObject, 960, 540, 300, 300), 960, 540, 300, 300);
@@ -265,6 +277,7 @@ public static class Scenes
         var continueCanvas = Ui("ContinueCanvas", ui, 960, 540, 1920, 1080);
         menu.continuePanel = Layout(Ui("ContinuePanel", continueCanvas, 960, 540, 600, 400), Color.white);
         menu.continueCountdown = Ui("ContinueCountdown", menu.continuePanel.gameObject, 960, 540, 200, 200).AddComponent<Image>();
+        AddButton(Ui("Continue", menu.continuePanel.gameObject, 960, 400, 300, 100), menu, menu.ContinueButton);
         continueCanvas.SetActive(false);
         var tapCanvas = Ui("TapCanvas", ui, 960, 540, 1920, 1080);
         menu.tapPanel = Layout(Label("TapPrompt", tapCanvas, "Tap!", 960, 700).gameObject, Color.white);
@@ -278,11 +291,12 @@ public static class Scenes
         menu.gameOverBerryText = Label("GameOverBerryText", gameOver, "0", 700, 600);
         menu.gameOverTotalBerryText = Label("GameOverTotalBerryText", gameOver, "0", 1100, 600);
         var doublePoints = Ui("DoublePointsButton", gameOver, 800, 300, 300, 120);
-        menu.doublePointsButton = doublePoints.AddComponent<Button>();
+        menu.doublePointsButton = AddButton(doublePoints, menu, menu.DoublePointsButton);
         menu.doublePointsButtonS = Layout(doublePoints, new Color(1f, 0.8f, 0.2f, 1f));
         var playAgain = Ui("PlayAgainButton", gameOver, 1200, 300, 300, 120);
-        playAgain.AddComponent<Button>().interactable = false;
+        AddButton(playAgain, menu, () => menu.FadeToLevel(1)).interactable = false;
         menu.playAgainButton = Layout(playAgain, Color.white);
+        AddButton(Ui("Menu", gameOver, 1600, 300, 200, 120), menu, () => menu.LoadScene(0));
         gameOver.SetActive(false);
         menu.featherEffect = UiMover("FeatherMover");
         menu.berryEffect = UiMover("BerryMover");
@@ -379,6 +393,16 @@ public static class Scenes
         var icon = Layout(Ui(name, parent, x, 1000, 100, 100), new Color(1, 1, 1, 0)).gameObject;
         amount = Label(name + "Amount", icon, "0", x + 40, 960);
         return icon;
+    }
+
+    /// <summary>A UI button: a tap plays the click sound, then runs the handler.</summary>
+    static Button AddButton(GameObject go, UIPresenter presenter, UnityAction handler)
+    {
+        var button = go.AddComponent<Button>();
+        button.onClick.AddListener(presenter.Click);
+        button.onClick.AddListener(handler);
+        Buttons[go.name] = button;
+        return button;
     }
 
     static GameObject AdSlot(string name, GameObject parent, float x)

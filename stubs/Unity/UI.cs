@@ -1,5 +1,25 @@
 // Stand-in for Unity's UI components (UnityEngine.UI: Graphic, Text, Image, Selectable, Button,
-// GridLayoutGroup), written for this project. Nothing is drawn or laid out: they keep what the scripts set.
+// GridLayoutGroup) and UnityEngine.Events' UnityEvent, written for this project. Nothing is drawn or
+// laid out: they keep what the scripts set, and a button's onClick runs when the host invokes it.
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public class UnityEvent
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => calls.Add(call);
+
+        public void Invoke()
+        {
+            foreach (var call in calls)
+                call();
+        }
+    }
+}
+
 namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
@@ -29,7 +49,12 @@ namespace UnityEngine.UI
         public bool interactable = true;
     }
 
-    public class Button : Selectable { }
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
 
     public class GridLayoutGroup : Behaviour
     {
