@@ -20,8 +20,8 @@ public class CamShake : MonoBehaviour
             camTransform = GetComponent(typeof(Transform)) as Transform;
         }
 
-        // Read from this object's transform, not from camTransform. SavePosition re-reads it.
-        originalPosition = transform.position;
+        // Read from camTransform, the transform that is shaken. SavePosition re-reads it.
+        originalPosition = camTransform.position;
     }
 
     void OnEnable()
@@ -70,6 +70,6 @@ public class CamShake : MonoBehaviour
 
     public void SavePosition()
     {
-        originalPosition = transform.position;
+        originalPosition = camTransform.position;
     }
 }

@@ -197,11 +197,11 @@ public class ServerInfo : MonoBehaviour
     private static void OnCloudHelloWorld1(ExecuteCloudScriptResult result)
     {
         Debug.Log(JsonWrapper.SerializeObject(result.FunctionResult));
-        // The cast assumes the cloud function returns a JSON object; TryGetValue leaves
-        // messageValue null when the key is absent, so url1 is then null.
+        // The cast assumes the cloud function returns a JSON object or nothing; with no result,
+        // or no "messageValue" key, messageValue stays null, so url1 is then null.
         var jsonResult1 = (JsonObject)result.FunctionResult;
-        object messageValue;
-        jsonResult1.TryGetValue("messageValue", out messageValue); // note how "messageValue" directly corresponds to the JSON values set in Cloud Script
+        object messageValue = null;
+        jsonResult1?.TryGetValue("messageValue", out messageValue); // note how "messageValue" directly corresponds to the JSON values set in Cloud Script
 
         // Click(1) opens whatever is stored here, so it stays null until this callback has run.
         url1 = (string)messageValue;
@@ -212,8 +212,8 @@ public class ServerInfo : MonoBehaviour
     {
         Debug.Log(JsonWrapper.SerializeObject(result.FunctionResult));
         var jsonResult2 = (JsonObject)result.FunctionResult;
-        object messageValue;
-        jsonResult2.TryGetValue("messageValue", out messageValue); // note how "messageValue" directly corresponds to the JSON values set in Cloud Script
+        object messageValue = null;
+        jsonResult2?.TryGetValue("messageValue", out messageValue); // note how "messageValue" directly corresponds to the JSON values set in Cloud Script
 
         url2 = (string)messageValue;
 
@@ -231,8 +231,8 @@ public class ServerInfo : MonoBehaviour
     {
         Debug.Log(JsonWrapper.SerializeObject(result.FunctionResult));
         var jsonResult3 = (JsonObject)result.FunctionResult;
-        object messageValue;
-        jsonResult3.TryGetValue("messageValue", out messageValue); // note how "messageValue" directly corresponds to the JSON values set in Cloud Script
+        object messageValue = null;
+        jsonResult3?.TryGetValue("messageValue", out messageValue); // note how "messageValue" directly corresponds to the JSON values set in Cloud Script
 
         url3 = (string)messageValue;
 
@@ -242,8 +242,8 @@ public class ServerInfo : MonoBehaviour
     {
         Debug.Log(JsonWrapper.SerializeObject(result.FunctionResult));
         var jsonResult4 = (JsonObject)result.FunctionResult;
-        object messageValue;
-        jsonResult4.TryGetValue("messageValue", out messageValue); // note how "messageValue" directly corresponds to the JSON values set in Cloud Script
+        object messageValue = null;
+        jsonResult4?.TryGetValue("messageValue", out messageValue); // note how "messageValue" directly corresponds to the JSON values set in Cloud Script
 
         urlMG = (string)messageValue;
 

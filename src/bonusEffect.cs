@@ -42,17 +42,19 @@ public class bonusEffect : MonoBehaviour
     }
 
     /// <summary>
-    /// Loops forever. Each pass shows every sprite for frameTime seconds, then starts the next
-    /// pass.
+    /// Loops forever while there are sprites. Each pass shows every sprite for frameTime seconds,
+    /// then the next pass begins.
     /// </summary>
     IEnumerator Animate()
     {
-        for(int i = 0; i < sprites.Length; i++)
+        while (sprites.Length > 0)
         {
-            rend.sprite = sprites[i];
-            yield return new WaitForSeconds(frameTime);
+            for(int i = 0; i < sprites.Length; i++)
+            {
+                rend.sprite = sprites[i];
+                yield return new WaitForSeconds(frameTime);
+            }
         }
-        yield return StartCoroutine(Animate());
     }
 
     void OnTriggerEnter2D(Collider2D other)

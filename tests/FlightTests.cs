@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using BansheeGz.BGSpline.Curve;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -121,6 +123,9 @@ public class FlightTests
         var pc = World.Find<PlayerController>(); var sp = World.Find<Spawner>(); var gp = World.Find<GamePresenter>(); var menu = World.Find<GameMenu>();
         var feather = Object.Instantiate(sp.bonuses[0], pc.transform.position, Quaternion.identity).transform;
         var berry = Object.Instantiate(sp.bonuses[1], pc.transform.position, Quaternion.identity).transform;
+        // Behind the bird, uncollected: one cycles its sprites pass after pass, one has no sprites.
+        var idle = Object.Instantiate(sp.bonuses[0], pc.transform.position - new Vector3(3, 0, 0), Quaternion.identity).GetComponent<bonusEffect>();
+        Object.Instantiate(sp.bonuses[1], pc.transform.position - new Vector3(3, 0, 0), Quaternion.identity).GetComponent<bonusEffect>().sprites = new Sprite[0];
         Vector2 Counter(Text t) => Camera.main.ScreenToWorldPoint(t.GetComponent<RectTransform>().position);
         float d0 = Vector2.Distance(feather.position, Counter(menu.featherText));
         World.Run(0.4f);
@@ -131,6 +136,8 @@ public class FlightTests
         Assert.Equal((1, 1, "1", "1"), (gp.feathers, gp.berries, menu.featherText.text, menu.berriesText.text));
         World.Run(0.5f);
         Assert.True(feather == null && berry == null);
+        var routines = (ICollection)typeof(MonoBehaviour).GetField("routines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(idle);
+        Assert.Single(routines); // over five passes, still one animation coroutine
         Assert.Empty(Host.Errors);
     }
 

@@ -83,6 +83,23 @@ public class HelperTests
         shake.returnToPosition = true;
         World.Run(3f);
         Assert.True(Vector3.Distance(saved, cam.position) < 0.01f);
+
+        // A CamShake on another object, shaking the camera: Awake and SavePosition keep the camera's position.
+        shake.enabled = false;
+        var holder = new GameObject("Shaker");
+        holder.SetActive(false);
+        var other = holder.AddComponent<CamShake>();
+        other.camTransform = cam;
+        other.returnToPosition = true;
+        holder.SetActive(true);
+        World.Run(1f);
+        Assert.True(Vector3.Distance(saved, cam.position) < 0.01f);
+        var moved = saved + new Vector3(2, 1, 0);
+        cam.position = moved;
+        other.SavePosition();
+        other.ShakeCamera(0.2f);
+        World.Run(3f);
+        Assert.True(Vector3.Distance(moved, cam.position) < 0.01f);
         Assert.Empty(Host.Errors);
     }
 }
