@@ -17,15 +17,12 @@ public class AdsScriptAppodeal : MonoBehaviour, INonSkippableVideoAdListener, IB
         Appodeal.disableNetwork("mmedia");
         Appodeal.disableNetwork("inmobi");
 
-
-        string APP_KEY = AppId;
-
         Appodeal.disableLocationPermissionCheck();
 
         Appodeal.setTesting(false);
         // The flags are OR-ed, so one call initializes interstitial, banner and non-skippable
         // video together.
-        Appodeal.initialize(APP_KEY, Appodeal.INTERSTITIAL | Appodeal.BANNER | Appodeal.NON_SKIPPABLE_VIDEO);
+        Appodeal.initialize(AppId, Appodeal.INTERSTITIAL | Appodeal.BANNER | Appodeal.NON_SKIPPABLE_VIDEO);
         Appodeal.setNonSkippableVideoCallbacks(this);
         Appodeal.setBannerCallbacks(this);
         Appodeal.setInterstitialCallbacks(this);

@@ -29,7 +29,7 @@ public class AudioManager : MonoBehaviour
         }
         sfxSource = gameObject.AddComponent<AudioSource>();
         musicSources = new AudioSource[2];
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < musicSources.Length; i++)
         {
             musicSources[i] = gameObject.AddComponent<AudioSource>();
             musicSources[i].loop = true;

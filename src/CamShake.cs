@@ -17,7 +17,7 @@ public class CamShake : MonoBehaviour
     {
         if (camTransform == null)
         {
-            camTransform = GetComponent(typeof(Transform)) as Transform;
+            camTransform = transform;
         }
 
         // Read from camTransform, the transform that is shaken. SavePosition re-reads it.

@@ -81,8 +81,7 @@ public class DropChanceSetupHelper : MonoBehaviour
         }
         else
         {
-            var obst1 = obstacles.ToArray();
-            var obst = obst1.Concat(delayedObstacles).ToArray();
+            var obst = obstacles.Concat(delayedObstacles).ToArray();
             text.text += "---------Obstacle Setup with Delayed---------\n";
             foreach (var item in obst)
             {

@@ -516,12 +516,12 @@ public class GameMenu : UIPresenter {
     {
         if (PlayerGameSettings.Instance.NestAmount > 0)
         {
-            nestIcon.gameObject.SetActive(true);
+            nestIcon.SetActive(true);
             nestAmountText.text = PlayerGameSettings.Instance.NestAmount.ToString();
         }
         else
         {
-            nestIcon.gameObject.SetActive(false);
+            nestIcon.SetActive(false);
         }
     }
 
@@ -529,12 +529,12 @@ public class GameMenu : UIPresenter {
     {
         if (PlayerGameSettings.Instance.MagnetAmount > 0)
         {
-            magnetIcon.gameObject.SetActive(true);
+            magnetIcon.SetActive(true);
             magnetAmountText.text = PlayerGameSettings.Instance.MagnetAmount.ToString();
         }
         else
         {
-            magnetIcon.gameObject.SetActive(false);
+            magnetIcon.SetActive(false);
         }
     }
 
@@ -542,12 +542,12 @@ public class GameMenu : UIPresenter {
     {
         if (PlayerGameSettings.Instance.ShieldAmount > 0)
         {
-            shieldIcon.gameObject.SetActive(true);
+            shieldIcon.SetActive(true);
             shieldAmountText.text = PlayerGameSettings.Instance.ShieldAmount.ToString();
         }
         else
         {
-            shieldIcon.gameObject.SetActive(false);
+            shieldIcon.SetActive(false);
         }
     }
 

@@ -157,7 +157,7 @@ public class PlayerController : MonoBehaviour
             // The loop flaps in place until pressed becomes true or DelayStopRespawn stops it.
             respawnCo = StartCoroutine(RespawnAnimation());
 
-            curveController.CreateHitCruve(); ;
+            curveController.CreateHitCruve();
         }
         else if(other.gameObject.layer == 10)
         {

@@ -28,8 +28,7 @@ public class PlayerDeath : MonoBehaviour
         //get collision object and it'sposition
         collisionObject = collision.gameObject;
         // Only the first contact point is used to place the nest, explosion and grave.
-        var cc = collision.contacts[0];
-        contactPos = cc.point;
+        contactPos = collision.contacts[0].point;
 
         // With nest stock left, a collision costs one nest instead of killing the player, and the
         // stock change is saved at once.
@@ -68,7 +67,7 @@ public class PlayerDeath : MonoBehaviour
         Instantiate(explosionPrefab, contactPos, explosionPrefab.transform.rotation, transform);
 
         //instantiate grave object
-        graveObject = Instantiate(grave, transform, true) as GameObject;
+        graveObject = Instantiate(grave, transform, true);
         // The grave keeps its own spawn height and takes only the contact's x and z, then rises
         // toward the contact point in MoveGrave.
         graveObject.transform.position = new Vector3(contactPos.x, graveObject.transform.position.y, contactPos.z);

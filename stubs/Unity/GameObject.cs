@@ -27,7 +27,6 @@ namespace UnityEngine
             components.Add(tr);
         }
 
-        public GameObject gameObject => this;
         public Transform transform => tr;
         public bool activeSelf => activeSelfField;
         public bool activeInHierarchy => !destroyed && activeSelfField && (tr.parentT is null || tr.parentT.go.activeInHierarchy);
@@ -72,13 +71,6 @@ namespace UnityEngine
             foreach (var c in components)
                 if (c is T t) return t;
             return default;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in components)
-                if (type.IsInstanceOfType(c)) return c;
-            return null;
         }
 
         public T[] GetComponents<T>()
