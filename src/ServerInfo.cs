@@ -166,7 +166,7 @@ public class ServerInfo : MonoBehaviour
     {
         // You can pass a parameter object into the CloudScript. Here I just create a random object on the spot.
         var request = new ExecuteCloudScriptRequest { FunctionName = "requestURL1", FunctionParameter = new { name = "YOUR NAME" }, GeneratePlayStreamEvent = true };
-        PlayFabClientAPI.ExecuteCloudScript(request, OnCloudHelloWorld1, OnErrorShared); //Call the cloud script API
+        PlayFabClientAPI.ExecuteCloudScript(request, OnRequestUrlSuccess1, OnErrorShared); //Call the cloud script API
 
     }
 
@@ -174,7 +174,7 @@ public class ServerInfo : MonoBehaviour
     {
         // You can pass a parameter object into the CloudScript. Here I just create a random object on the spot.
         var request = new ExecuteCloudScriptRequest { FunctionName = "requestURL2", FunctionParameter = new { name = "YOUR NAME" }, GeneratePlayStreamEvent = true };
-        PlayFabClientAPI.ExecuteCloudScript(request, OnCloudHelloWorld2, OnErrorShared); //Call the cloud script API
+        PlayFabClientAPI.ExecuteCloudScript(request, OnRequestUrlSuccess2, OnErrorShared); //Call the cloud script API
 
     }
 
@@ -182,7 +182,7 @@ public class ServerInfo : MonoBehaviour
     {
         // You can pass a parameter object into the CloudScript. Here I just create a random object on the spot.
         var request = new ExecuteCloudScriptRequest { FunctionName = "requestURL3", FunctionParameter = new { name = "YOUR NAME" }, GeneratePlayStreamEvent = true };
-        PlayFabClientAPI.ExecuteCloudScript(request, OnCloudHelloWorld3, OnErrorShared); //Call the cloud script API
+        PlayFabClientAPI.ExecuteCloudScript(request, OnRequestUrlSuccess3, OnErrorShared); //Call the cloud script API
 
     }
 
@@ -190,11 +190,11 @@ public class ServerInfo : MonoBehaviour
     {
         // You can pass a parameter object into the CloudScript. Here I just create a random object on the spot.
         var request = new ExecuteCloudScriptRequest { FunctionName = "requestURLMG", FunctionParameter = new { name = "YOUR NAME" }, GeneratePlayStreamEvent = true };
-        PlayFabClientAPI.ExecuteCloudScript(request, OnCloudHelloWorld4, OnErrorShared); //Call the cloud script API
+        PlayFabClientAPI.ExecuteCloudScript(request, OnRequestUrlMGSuccess, OnErrorShared); //Call the cloud script API
     }
 
     //Get URLs
-    private static void OnCloudHelloWorld1(ExecuteCloudScriptResult result)
+    private static void OnRequestUrlSuccess1(ExecuteCloudScriptResult result)
     {
         Debug.Log(JsonWrapper.SerializeObject(result.FunctionResult));
         // The cast assumes the cloud function returns a JSON object or nothing; with no result,
@@ -208,7 +208,7 @@ public class ServerInfo : MonoBehaviour
 
     }
 
-    private static void OnCloudHelloWorld2(ExecuteCloudScriptResult result)
+    private static void OnRequestUrlSuccess2(ExecuteCloudScriptResult result)
     {
         Debug.Log(JsonWrapper.SerializeObject(result.FunctionResult));
         var jsonResult2 = (JsonObject)result.FunctionResult;
@@ -227,7 +227,7 @@ public class ServerInfo : MonoBehaviour
 
     }
 
-    private static void OnCloudHelloWorld3(ExecuteCloudScriptResult result)
+    private static void OnRequestUrlSuccess3(ExecuteCloudScriptResult result)
     {
         Debug.Log(JsonWrapper.SerializeObject(result.FunctionResult));
         var jsonResult3 = (JsonObject)result.FunctionResult;
@@ -238,7 +238,7 @@ public class ServerInfo : MonoBehaviour
 
     }
 
-    private static void OnCloudHelloWorld4(ExecuteCloudScriptResult result)
+    private static void OnRequestUrlMGSuccess(ExecuteCloudScriptResult result)
     {
         Debug.Log(JsonWrapper.SerializeObject(result.FunctionResult));
         var jsonResult4 = (JsonObject)result.FunctionResult;

@@ -96,15 +96,15 @@ public class Spawner : MonoBehaviour
         {
             // The integer roll is 0 to 99. Drop chances are stacked into consecutive ranges, so if
             // they sum below 100 some rolls spawn nothing.
-            int rand2 = Random.Range(0, 100); //random choose from 0 to 100
-            int differenceRand = 0;
+            int dropRoll = Random.Range(0, 100); //random choose from 0 to 100
+            int rangeStart = 0;
 
             for (int i = 0; i < bonuses.Length; i++)
             {
                 //setup chance for every object from 0 to 100 in row
-                int differenceRand2 = differenceRand + bonuses[i].GetComponent<BonusChanceSetup>().dropChance;
+                int rangeEnd = rangeStart + bonuses[i].GetComponent<BonusChanceSetup>().dropChance;
 
-                if (rand2 >= differenceRand && rand2 < differenceRand2)
+                if (dropRoll >= rangeStart && dropRoll < rangeEnd)
                 {
                     Instantiate(
                         bonuses[i],
@@ -113,30 +113,30 @@ public class Spawner : MonoBehaviour
                     //nothing to instantiate anymore
                     break;
                 }
-                differenceRand = differenceRand2;
+                rangeStart = rangeEnd;
             }
         }
         else
         {
-            int rand2 = Random.Range(0, 100);
-            int differenceRand = 0;
+            int dropRoll = Random.Range(0, 100);
+            int rangeStart = 0;
 
             for (int i = 0; i < obstacleArray.Length; i++)
             {
-                int differenceRand2;
+                int rangeEnd;
                 //before delayed obstacles are added use the normal drop chance, afterwards the delayed one
                 if (!spawnMore)
                 {
-                    differenceRand2 = differenceRand + obstacleArray[i].GetComponent<ObstacleChanceSetup>().dropChance;
+                    rangeEnd = rangeStart + obstacleArray[i].GetComponent<ObstacleChanceSetup>().dropChance;
                 }
                 else
                 {
                     // After delayed obstacles are added, every entry uses withDelayedDropChance so
                     // that the combined ranges still share the 0 to 99 roll.
-                    differenceRand2 = differenceRand + obstacleArray[i].GetComponent<ObstacleChanceSetup>().withDelayedDropChance;
+                    rangeEnd = rangeStart + obstacleArray[i].GetComponent<ObstacleChanceSetup>().withDelayedDropChance;
                 }
 
-                if (rand2 >= differenceRand && rand2 < differenceRand2)
+                if (dropRoll >= rangeStart && dropRoll < rangeEnd)
                 {
                     Instantiate(
                         obstacleArray[i],
@@ -145,7 +145,7 @@ public class Spawner : MonoBehaviour
 
                     break;
                 }
-                differenceRand = differenceRand2;
+                rangeStart = rangeEnd;
             }
         }
         #endregion
