@@ -7,7 +7,7 @@ using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs 7 to 11: obstacle hits, the continue offer, the ground, shield and magnet, in the game scene.
+// Obstacle hits, the continue offer, the ground, shield and magnet, in the game scene.
 public class DeathTests
 {
     const float Dt = 1f / 60;
@@ -43,7 +43,7 @@ public class DeathTests
 
     static bool Offer(GameMenu m) => m.continuePanel.transform.parent.gameObject.activeSelf;
 
-    [Fact] // Job 7: hit curve, slow motion, the continue offer; Continue brings the player back
+    [Fact] // Hit curve, slow motion, the continue offer; Continue brings the player back
     public void DeathObstacleOffersContinueAndRespawns()
     {
         World.Start(1);
@@ -75,7 +75,7 @@ public class DeathTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact] // Job 7, the decline branch: the countdown runs out after timeToContinue seconds of real time and declines
+    [Fact] // The decline branch: the countdown runs out after timeToContinue seconds of real time and declines
     public void ContinueCountdownRunningOutDeclines()
     {
         World.Start(1);
@@ -98,7 +98,7 @@ public class DeathTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact] // Job 8: bump curve or fire spin, the tap prompt; the ground takes the prompt away
+    [Fact] // Bump curve or fire spin, the tap prompt; the ground takes the prompt away
     public void BumpAndFireObstaclesShowTheTapPromptUntilTheGround()
     {
         foreach (int kind in new[] { 1, 2 })
@@ -126,7 +126,7 @@ public class DeathTests
         }
     }
 
-    [Fact] // Job 9: the ground spends a stocked nest and the bird bounces; with none left, death
+    [Fact] // The ground spends a stocked nest and the bird bounces; with none left, death
     public void GroundSpendsANestThenKills()
     {
         // A bump takes the controls and sends the bird down; the nest gives them back after the bounce.
@@ -170,7 +170,7 @@ public class DeathTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact] // Job 10: a stocked shield is made at start, spent and saved, and absorbs one hit
+    [Fact] // A stocked shield is made at start, spent and saved, and absorbs one hit
     public void StockedShieldAbsorbsOneHit()
     {
         Stock(0, 1, 0);
@@ -191,7 +191,7 @@ public class DeathTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact] // Job 11: a stocked magnet is spent at start and pulls a bonus in, which stops drifting until it leaves
+    [Fact] // A stocked magnet is spent at start and pulls a bonus in, which stops drifting until it leaves
     public void StockedMagnetPullsBonuses()
     {
         Stock(0, 0, 1);

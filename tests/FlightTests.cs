@@ -15,7 +15,7 @@ public class FlightTests
     static void Release() => CrossPlatformInputManager.SetButtonUp("Jump");
     static BallonMover[] Movers() => Object.FindObjectsOfType<BallonMover>();
 
-    [Fact] // Job 2: the first press fades the HUD in and plays the theme; the start curve carries the bird, then controls and spawning start
+    [Fact] // The first press fades the HUD in and plays the theme; the start curve carries the bird, then controls and spawning start
     public void FirstPressPlaysTheIntroThenGivesControl()
     {
         World.Start(1);
@@ -41,7 +41,7 @@ public class FlightTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact] // Job 3: holding Jump flaps and climbs, releasing falls; the velocity clamp; the camera follows and resizes; the moon
+    [Fact] // Holding Jump flaps and climbs, releasing falls; the velocity clamp; the camera follows and resizes; the moon
     public void HoldingJumpFlapsAndClimbsReleasingFalls()
     {
         World.Start(1);
@@ -70,7 +70,7 @@ public class FlightTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact] // Job 4: spawn by chance at the spawner, the next on entering its trigger, delayed potions, drift, off-screen destroy, speed potion
+    [Fact] // Spawn by chance at the spawner, the next on entering its trigger, delayed potions, drift, off-screen destroy, speed potion
     public void ObjectsSpawnDriftAndGoOffScreen()
     {
         World.Start(1); GlobalController.instance.levelSettings = Scenes.Hard; // its delayed obstacles join after 10 s
@@ -116,7 +116,7 @@ public class FlightTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact] // Job 5: a feather and a berry touching the bird fly to their HUD counters, which go up by one
+    [Fact] // A feather and a berry touching the bird fly to their HUD counters, which go up by one
     public void CollectedBonusesFlyToTheirCounters()
     {
         World.Start(1); World.PassIntro(); Press();
@@ -141,7 +141,7 @@ public class FlightTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact] // Job 6: three fire bonuses trail in a row above the bird, then fly to the berry counter; two just vanish
+    [Fact] // Three fire bonuses trail in a row above the bird, then fly to the berry counter; two just vanish
     public void FireBerriesTrailThenCountOrVanish()
     {
         World.Start(1); World.PassIntro(); Press();

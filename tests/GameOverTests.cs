@@ -26,7 +26,7 @@ public class GameOverTests
         return PlayerGameSettings.Instance;
     }
 
-    // Job 12: berries into the saved total, feathers into level progress, level 4 -> 5 with the evolution
+    // Berries into the saved total, feathers into level progress, level 4 -> 5 with the evolution
     // screen, the leftover counted after it, the strip full at level 5, then Double Points and Play Again.
     [Fact]
     public void GameOverTalliesBerriesAndFeathersIntoALevelUp()
@@ -45,7 +45,7 @@ public class GameOverTests
         Assert.Empty(Host.Errors);
     }
 
-    // Job 12, the mended EvolutionFinish: feathers for two level-ups in one tally go up exactly two levels.
+    // EvolutionFinish: feathers for two level-ups in one tally go up exactly two levels.
     [Fact]
     public void FeathersForTwoLevelsLevelUpTwiceAndSaveTheRest()
     {
@@ -57,7 +57,7 @@ public class GameOverTests
         Assert.Empty(Host.Errors);
     }
 
-    // Job 13: the rewarded video, watched to the end, adds the run's berries once more and turns the button off.
+    // The rewarded video, watched to the end, adds the run's berries once more and turns the button off.
     [Fact]
     public void DoublePointsVideoAddsTheBerriesAgain()
     {
@@ -72,7 +72,7 @@ public class GameOverTests
         Assert.Empty(Host.Errors);
     }
 
-    // Job 14: banner at the continue offer, hidden when it closes; interstitial on Continue; banner at game over.
+    // Banner at the continue offer, hidden when it closes; interstitial on Continue; banner at game over.
     [Fact]
     public void BannerAtContinueAndGameOverInterstitialOnContinue()
     {

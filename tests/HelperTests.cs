@@ -7,7 +7,7 @@ using Xunit;
 
 public class HelperTests
 {
-    // Job 18: the drop chance helper lists the chances and sums; a sum over 100 is marked and logged.
+    // The drop chance helper lists the chances and sums; a sum over 100 is marked and logged.
     [Fact]
     public void DropChanceHelperListsChancesAndFlagsSumsOver100()
     {
@@ -43,7 +43,7 @@ public class HelperTests
         Assert.Empty(Host.Errors);
     }
 
-    // Job 20: GridScaler's square cells, EvoBGRotation's turn, CanvasMover's one-unit raise.
+    // GridScaler's square cells, EvoBGRotation's turn, CanvasMover's one-unit raise.
     [Fact]
     public void MenuUiHelpersScaleTurnAndRaise()
     {
@@ -58,7 +58,7 @@ public class HelperTests
         Assert.Empty(Host.Errors);
     }
 
-    // Job 20: CamShake jitters the camera for the given time, then returns to the saved position.
+    // CamShake jitters the camera for the given time, then returns to the saved position.
     [Fact]
     public void CamShakeJittersForItsTimeThenReturns()
     {

@@ -19,7 +19,7 @@ public class MenuTests
         return log.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
     }
 
-    // Job 15: shop, toggles, links, click sound, character pose, shop button pulse, level settings into the game.
+    // Shop, toggles, links, click sound, character pose, shop button pulse, level settings into the game.
     [Fact]
     public void MainMenuButtonsWork()
     {
@@ -72,7 +72,7 @@ public class MenuTests
         Assert.Empty(Host.Errors);
     }
 
-    // Job 16: the menu theme after every scene load, the main theme at the intro.
+    // The menu theme after every scene load, the main theme at the intro.
     [Fact]
     public void MenuThemeAfterSceneLoadsMainThemeAtIntro()
     {
@@ -103,7 +103,7 @@ public class MenuTests
         Assert.Empty(Host.Errors);
     }
 
-    // Job 17: ad images and links from the game server; the promoted link kept until quit; a missing key is logged.
+    // Ad images and links from the game server; the promoted link kept until quit; a missing key is logged.
     [Fact]
     public void ServerAdsFillSlotsAndOpenLinks()
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Xunit;
 
-// Job 1: the event hub (Messenger over MessengerInternal).
+// The event hub (Messenger over MessengerInternal).
 public class MessengerTests
 {
     class Recorder

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 19: what SaveToDefaultPath writes is what the next start reads.
+// What SaveToDefaultPath writes is what the next start reads.
 public class SettingsTests
 {
     // The next start: the cached settings are gone and Instance reads the file again.
